@@ -162,10 +162,10 @@ public class EnemyBasic : MonoBehaviour
         }
         direction = distance.normalized;
         Turning();
-        // Direction is normalized, so this squares 1 and leaves speed unchanged near the target.
+        // Within 1 unit the speed shrinks by distance squared, so the enemy eases onto the target.
         if (distance.magnitude < 1)
         {
-            direction = direction * Mathf.Pow(direction.magnitude, 2f);
+            direction = direction * Mathf.Pow(distance.magnitude, 2f);
         }
         rb2d.velocity = direction * speed * Time.deltaTime;
     }
