@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal static List<GameObject> objects = new List<GameObject>();
         static HashSet<(GameObject, GameObject)> touching = new HashSet<(GameObject, GameObject)>();
-        static Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
         // One physics step, with the messages in Unity's order.
         public static void Frame()
@@ -108,12 +107,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                (Type, string) key = (script.GetType(), message);
-                if (!messages.TryGetValue(key, out MethodInfo method))
-                {
-                    method = key.Item1.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                    messages[key] = method;
-                }
+                MethodInfo method = script.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 method?.Invoke(script, BindingFlags.DoNotWrapExceptions, null, other == null ? null : new object[] { other }, null);
             }
         }
