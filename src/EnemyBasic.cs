@@ -44,6 +44,10 @@ public class EnemyBasic : MonoBehaviour
                 Destroy(collision.gameObject);
                 Instantiate(boom, transform.position, transform.rotation);
                 Destroy(gameObject);
+                if (warningDisplay)
+                {
+                    displayedWarning.GetComponent<DestoryObject>().destoryObject();
+                }
                 gameController.GainScore(score);
                 float tmpc = Random.Range(0f, 1f);
                 if(tmpc < 0.1f)

@@ -295,6 +295,13 @@ public class JobTests
         Assert.Equal("Score: 101", Game.scoreText.text);
         Assert.InRange(Count("ShieldSmall"), 4, 18);
         Assert.InRange(Count("ShieldBig"), 1, 10);
+
+        // Hit before it has come on screen, it takes its edge warning with it.
+        Place(Game.Enemies[0], new Vector3(12, 0, 0));
+        Place(Enemy(0).bullet, new Vector3(12, 0, 0));
+        Run(0.04f);
+        Assert.Equal("Score: 102", Game.scoreText.text);
+        Assert.Equal(0, Count("Warning"));
     }
 
     [Fact]
