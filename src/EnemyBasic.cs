@@ -208,7 +208,7 @@ public class EnemyBasic : MonoBehaviour
         {
             pos.y = 4.5f;
         }
-        displayedWarning = Instantiate(warning, pos, Quaternion.Euler(0, 0, 0)) as GameObject;
+        displayedWarning = Instantiate(warning, pos, Quaternion.Euler(0, 0, 0));
     }
 
     void MoveWarning()
