@@ -22,7 +22,6 @@ public class GameController : MonoBehaviour
     float waveTimer;
     float playTime;
     int score;
-    GameObject tmpEnemy;
     public void GainScore(int s)
     {
         score += s;
@@ -94,8 +93,7 @@ public class GameController : MonoBehaviour
 
     void CreateEnemy(Vector3 position)
     {
-        tmpEnemy = Enemies[Random.Range(0, Enemies.Count)];
-        Instantiate(tmpEnemy, position, transform.rotation);
+        Instantiate(Enemies[Random.Range(0, Enemies.Count)], position, transform.rotation);
     }
 
     /// <summary>
