@@ -237,7 +237,7 @@ public class PlayerController : MonoBehaviour
         direction = (Camera.main.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 10)) - transform.position);
         if (direction.magnitude < 0.1f)
         {
-            targetSpeedVector = new Vector2(0, 0);
+            targetSpeedVector = Vector2.zero;
         }
         else
         {
