@@ -49,12 +49,12 @@ public class EnemyBasic : MonoBehaviour
                     displayedWarning.GetComponent<DestoryObject>().destoryObject();
                 }
                 gameController.GainScore(score);
-                float tmpc = Random.Range(0f, 1f);
-                if(tmpc < 0.1f)
+                float dropRoll = Random.Range(0f, 1f);
+                if(dropRoll < 0.1f)
                 {
                     Instantiate(shieldSmall, transform.position, Quaternion.Euler(0, 0, 0));
                 }
-                else if(tmpc > 0.95f)
+                else if(dropRoll > 0.95f)
                 {
                     Instantiate(shieldBig, transform.position, Quaternion.Euler(0, 0, 0));
                 }
